@@ -15,7 +15,7 @@ public readonly record struct SkinLook(
     /// <summary>
     /// Same border width on all four sides; zero means unsliced.
     /// </summary>
-    public SkinLook(string file, float border, float shrink) : this(file, new(border, border, border, border), shrink)
+    public SkinLook(string file, float border, float shrink) : this(file, new Vector4(border, border, border, border), shrink)
     {
     }
 }

@@ -8,7 +8,9 @@
 using Il2CppContent.UI.Widgets;
 using Il2CppInterop.Runtime;
 using Il2CppTMPro;
+using SwarmKit.Services;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UI = UnityEngine.UI;
 
 namespace SwarmKit.UI.Services;

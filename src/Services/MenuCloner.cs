@@ -12,6 +12,7 @@ using Il2CppI2.Loc;
 using Il2CppTMPro;
 using SwarmKit.Services;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace SwarmKit.UI.Services;
 

@@ -78,13 +78,13 @@ public sealed class PanelBuilder
             // full row height.
             Stretch(labelText.rectTransform, 0f, 0.5f);
 
-            var display = UiBuilder.AddLabel(row.transform, "Value", "",
+            var display = UiBuilder.AddLabel(row.transform, "Value", "—",
                 color: GameStyle.Text, alignment: TextAlignmentOptions.MidlineRight);
             Stretch(display.rectTransform, 0.5f, 1f);
 
             // Because last starts as null and a throwing delegate also yields null, a value that
-            // is null or fails on the first refresh writes nothing and the display keeps its empty
-            // text instead of the dash.
+            // is null or fails on the first refresh writes nothing, so the display starts on the
+            // dash that stands for a missing value.
             string? last = null;
             refreshers.Add(() =>
             {

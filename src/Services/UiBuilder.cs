@@ -8,6 +8,7 @@ using Il2CppTMPro;
 using SwarmKit.Services;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace SwarmKit.UI.Services;
 
@@ -78,7 +79,7 @@ public static class UiBuilder
 
     /// <summary>A plain child level carrying a RectTransform — in UI there is no
     /// component-free GameObject, everything positions through Rect.</summary>
-    public static GameObject CreateChild(Transform parent, string name)
+    public static GameObject CreateChild(this Transform parent, string name)
     {
         // The child takes the parent's layer, so anything built under the canvas stays on the UI
         // layer, and false in SetParent keeps its local values rather than its world placement.
@@ -91,7 +92,7 @@ public static class UiBuilder
         return go;
     }
 
-    public static Image AddBackground(GameObject target, Color color)
+    public static Image AddBackground(this GameObject target, Color color)
     {
         var image = target.AddComponent<Image>();
         image.color = color;
@@ -100,7 +101,7 @@ public static class UiBuilder
 
     /// <summary>Creates a child level with a TMP text in the game style,
     /// single-line with an ellipsis on overflow.</summary>
-    public static TextMeshProUGUI AddLabel(Transform parent, string name, string text,
+    public static TextMeshProUGUI AddLabel(this Transform parent, string name, string text,
         Color? color = null, float? size = null,
         TextAlignmentOptions alignment = TextAlignmentOptions.MidlineLeft)
     {
