@@ -84,7 +84,7 @@ public class Object : Il2CppObjectBase
     public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object =>
         GameObject.Live.Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
 
-    public static T? FindObjectOfType<T>(bool includeInactive = false) where T : Object =>
+    public static T FindObjectOfType<T>(bool includeInactive = false) where T : Object =>
         FindObjectsOfType<T>(includeInactive).FirstOrDefault();
 }
 
@@ -126,10 +126,10 @@ public sealed class GameObject : Object
         return component;
     }
 
-    public T? GetComponent<T>() where T : Component => components.OfType<T>().FirstOrDefault();
+    public T GetComponent<T>() where T : Component => components.OfType<T>().FirstOrDefault();
     public T[] GetComponents<T>() where T : Component => components.OfType<T>().ToArray();
 
-    public T? GetComponentInChildren<T>(bool includeInactive = false) where T : Component =>
+    public T GetComponentInChildren<T>(bool includeInactive = false) where T : Component =>
         GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component =>
@@ -160,9 +160,9 @@ public class Component : Object
         set => gameObject.name = value;
     }
 
-    public T? GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
+    public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
     public T[] GetComponents<T>() where T : Component => gameObject.GetComponents<T>();
-    public T? GetComponentInChildren<T>(bool includeInactive = false) where T : Component => gameObject.GetComponentInChildren<T>(includeInactive);
+    public T GetComponentInChildren<T>(bool includeInactive = false) where T : Component => gameObject.GetComponentInChildren<T>(includeInactive);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component => gameObject.GetComponentsInChildren<T>(includeInactive);
 
     internal override void Release()
