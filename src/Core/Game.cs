@@ -17,7 +17,7 @@ public static class Game
     private static SceneContext? _context;
 
     /// <summary>The run's context, or null outside a run.</summary>
-    private static SceneContext? Context => _context != null ? _context : _context = Object.FindObjectOfType<SceneContext>();
+    internal static SceneContext? Context => _context != null ? _context : _context = Object.FindObjectOfType<SceneContext>();
 
     /// <summary>True while a run's context is loaded.</summary>
     public static bool IsReady => Context != null;

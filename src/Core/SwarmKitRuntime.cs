@@ -4,6 +4,7 @@
  * the game's events, recording in HookStatus whether each one bound.
  */
 using Il2Cpp;
+using Il2CppZenject;
 using MelonLoader;
 using SwarmKit.Services;
 using UnityEngine.Events;
@@ -17,7 +18,7 @@ public sealed class SwarmKitRuntime : MelonMod
 {
     private static readonly Dictionary<string, bool> Hooks = new(StringComparer.Ordinal);
     private static readonly List<IEventSubscription> Subscriptions = [];
-    private bool _ready;
+    private SceneContext? _context;
 
     /// <summary>Each hook on the game's events by name, with whether it bound.</summary>
     public static IReadOnlyDictionary<string, bool> HookStatus => Hooks;
@@ -33,17 +34,16 @@ public sealed class SwarmKitRuntime : MelonMod
         SceneManager.sceneUnloaded += (UnityAction<Scene>)new Action<Scene>(SwarmEvents.OnSceneUnloaded);
     }
 
-    /// <summary>Binds the hooks and raises GameReady when the run's context comes; releases them when it goes.</summary>
+    /// <summary>Binds the hooks and raises GameReady when a run's context comes; releases them when it goes,
+    /// or when another run's context has taken its place since the last frame.</summary>
     public override void OnUpdate()
     {
-        var ready = Game.IsReady;
-        if (ready == _ready) return;
-        _ready = ready;
-        if (!ready)
-        {
-            Release();
-            return;
-        }
+        var context = Game.Context;
+        // By reference: a destroyed context equals null under Unity's ==, and must still be released.
+        if (ReferenceEquals(context, _context)) return;
+        if (_context is not null) Release();
+        _context = context;
+        if (context is null) return;
 
         Bind();
         SwarmEvents.OnGameReady();
