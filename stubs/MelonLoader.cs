@@ -12,12 +12,11 @@ namespace MelonLoader;
 
 /// <summary>Names the melon class of an assembly.</summary>
 [AttributeUsage(AttributeTargets.Assembly)]
-public sealed class MelonInfoAttribute(Type type, string name, string version, string author) : Attribute
+public sealed class MelonInfoAttribute : Attribute
 {
-    public Type SystemType { get; } = type;
-    public string Name { get; } = name;
-    public string Version { get; } = version;
-    public string Author { get; } = author;
+    public MelonInfoAttribute(Type type, string name, string version, string author) => SystemType = type;
+
+    public Type SystemType { get; }
 }
 
 public sealed class MelonAssembly(Assembly assembly)

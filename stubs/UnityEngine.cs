@@ -104,7 +104,6 @@ public sealed class GameObject : Object
     public int layer { get; set; }
     public bool activeSelf { get; private set; } = true;
     public bool activeInHierarchy => activeSelf && (transform.parent is not { } parent || parent.gameObject.activeInHierarchy);
-    public Scene scene => transform.parent is { } parent ? parent.gameObject.scene : home;
     public Transform transform => (Transform)components[0];
 
     public void SetActive(bool value) => activeSelf = value;
@@ -312,14 +311,13 @@ public sealed class Texture2D : Object
 
 public sealed class Sprite : Object
 {
-    public Texture2D texture { get; private init; }
     public Rect rect { get; private init; }
     public Vector4 border { get; private init; }
 
-    public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new() { texture = texture, rect = rect };
+    public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new() { rect = rect };
 
     public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude,
-        SpriteMeshType meshType, Vector4 border) => new() { texture = texture, rect = rect, border = border };
+        SpriteMeshType meshType, Vector4 border) => new() { rect = rect, border = border };
 }
 
 public static class ImageConversion
