@@ -85,7 +85,11 @@ public class RuntimeTests
 
             DebugOverlay.Disable();
             Assert.Empty(Host.Frame());
+            Host.Spawner.StartWave(new Wave());
             Assert.Contains("(no event)", Host.Frame(F8));
+            DebugOverlay.Enable();
+            Host.Spawner.StartWave(new Wave());
+            Assert.Single(Host.Frame(), line => line.EndsWith("] WaveStarted boss=False"));
         }
         finally
         {

@@ -10,10 +10,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Il2Cpp;
 using Il2CppInterop.Runtime;
 using SwarmKit.Services;
 using SwarmKit.UI.Models;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace SwarmKit.UI.Services;
 
@@ -78,19 +80,19 @@ public static class DebugOverlay
 
         // Each lambda reduces its payload to a name or a flag; a boss wave, for example, logs
         // "WaveStarted boss=True".
-        SwarmEvents.GameReady += () => Append("GameReady");
-        SwarmEvents.SceneLoaded += s => Append($"SceneLoaded {s.name}");
-        SwarmEvents.SceneUnloaded += s => Append($"SceneUnloaded {s.name}");
-        SwarmEvents.PlayerSpawned += _ => Append("PlayerSpawned");
-        SwarmEvents.PlayerDespawned += _ => Append("PlayerDespawned");
-        SwarmEvents.RunStarted += () => Append("RunStarted");
-        SwarmEvents.RunEnded += () => Append("RunEnded");
-        SwarmEvents.WaveStarted += w => Append($"WaveStarted boss={w.IsBoss}");
-        SwarmEvents.WaveEnded += w => Append($"WaveEnded boss={w.IsBoss}");
-        SwarmEvents.EndlessCycleStarted += c => Append($"EndlessCycleStarted {c}");
-        SwarmEvents.GamePaused += () => Append("GamePaused");
-        SwarmEvents.GameResumed += () => Append("GameResumed");
-        SwarmEvents.PlayerDied += _ => Append("PlayerDied");
+        Subscriptions.Add(Il2CppEvent.Subscribe<Action>(() => Append("GameReady"), h => SwarmEvents.GameReady += h, h => SwarmEvents.GameReady -= h));
+        Subscriptions.Add(Il2CppEvent.Subscribe<Action<Scene>>(s => Append($"SceneLoaded {s.name}"), h => SwarmEvents.SceneLoaded += h, h => SwarmEvents.SceneLoaded -= h));
+        Subscriptions.Add(Il2CppEvent.Subscribe<Action<Scene>>(s => Append($"SceneUnloaded {s.name}"), h => SwarmEvents.SceneUnloaded += h, h => SwarmEvents.SceneUnloaded -= h));
+        Subscriptions.Add(Il2CppEvent.Subscribe<Action<Player>>(_ => Append("PlayerSpawned"), h => SwarmEvents.PlayerSpawned += h, h => SwarmEvents.PlayerSpawned -= h));
+        Subscriptions.Add(Il2CppEvent.Subscribe<Action<Player>>(_ => Append("PlayerDespawned"), h => SwarmEvents.PlayerDespawned += h, h => SwarmEvents.PlayerDespawned -= h));
+        Subscriptions.Add(Il2CppEvent.Subscribe<Action>(() => Append("RunStarted"), h => SwarmEvents.RunStarted += h, h => SwarmEvents.RunStarted -= h));
+        Subscriptions.Add(Il2CppEvent.Subscribe<Action>(() => Append("RunEnded"), h => SwarmEvents.RunEnded += h, h => SwarmEvents.RunEnded -= h));
+        Subscriptions.Add(Il2CppEvent.Subscribe<Action<Wave>>(w => Append($"WaveStarted boss={w.IsBoss}"), h => SwarmEvents.WaveStarted += h, h => SwarmEvents.WaveStarted -= h));
+        Subscriptions.Add(Il2CppEvent.Subscribe<Action<Wave>>(w => Append($"WaveEnded boss={w.IsBoss}"), h => SwarmEvents.WaveEnded += h, h => SwarmEvents.WaveEnded -= h));
+        Subscriptions.Add(Il2CppEvent.Subscribe<Action<int>>(c => Append($"EndlessCycleStarted {c}"), h => SwarmEvents.EndlessCycleStarted += h, h => SwarmEvents.EndlessCycleStarted -= h));
+        Subscriptions.Add(Il2CppEvent.Subscribe<Action>(() => Append("GamePaused"), h => SwarmEvents.GamePaused += h, h => SwarmEvents.GamePaused -= h));
+        Subscriptions.Add(Il2CppEvent.Subscribe<Action>(() => Append("GameResumed"), h => SwarmEvents.GameResumed += h, h => SwarmEvents.GameResumed -= h));
+        Subscriptions.Add(Il2CppEvent.Subscribe<Action<Player>>(_ => Append("PlayerDied"), h => SwarmEvents.PlayerDied += h, h => SwarmEvents.PlayerDied -= h));
 
         Append("overlay enabled");
     }
