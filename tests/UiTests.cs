@@ -72,6 +72,9 @@ public class UiTests
         Assert.Equal(1, clicks);
         panel.Dispose();
         Assert.True(panel.Root == null);
+        var logged = MelonLogger.Lines.Count;
+        panel.Refresh();
+        Assert.Equal((false, logged), (panel.IsVisible, MelonLogger.Lines.Count));
     }
 
     [Fact]
@@ -230,8 +233,8 @@ public class UiTests
     {
         using var _ = new RunScope(run: false);
         var capturing = false;
-        var key = "F8";
-        var (refresh, isCapturing) = UiControls.KeyBinder(Box(), () => key, () => capturing = true, () => capturing);
+        string? key = "F8";
+        var (refresh, isCapturing) = UiControls.KeyBinder(Box(), () => key ?? throw new InvalidOperationException("no key"), () => capturing = true, () => capturing);
         var button = UiBuilder.Canvas.GetComponentInChildren<Button>()!;
         Assert.Equal(("F8", GameStyle.Text), (Label(button).text, Label(button).color));
         button.onClick.Invoke();
@@ -242,6 +245,9 @@ public class UiTests
         key = "F9";
         refresh();
         Assert.Equal(("F9", GameStyle.Text), (Label(button).text, Label(button).color));
+        key = null;
+        refresh();
+        Assert.Equal("?", Label(button).text);
     }
 
     [Fact]

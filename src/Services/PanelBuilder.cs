@@ -224,10 +224,10 @@ public sealed class SwarmPanel : IDisposable
     /// </summary>
     public bool IsVisible
     {
-        get => Root is not null && Root.activeSelf;
+        get => Root != null && Root.activeSelf;
         set
         {
-            if (Root is not null) Root.SetActive(value);
+            if (Root != null) Root.SetActive(value);
         }
     }
 

@@ -676,10 +676,10 @@ public static class UiControls
             }
 
             // The capturing state lives with the caller. While it is true the label shows `prompt`
-            // in accent; afterwards it shows `display()` in normal text.
+            // in accent; afterwards it shows `display()`, through `SafeDisplay`, in normal text.
             var capturing = isCapturing();
 
-            label.text = capturing ? prompt : display();
+            label.text = capturing ? prompt : SafeDisplay(display);
             label.color = capturing ? GameStyle.Accent : GameStyle.Text;
         }
 
