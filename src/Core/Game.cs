@@ -5,7 +5,6 @@
  */
 using Il2Cpp;
 using Il2CppZenject;
-using UnityEngine;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
 

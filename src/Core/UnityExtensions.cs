@@ -3,7 +3,6 @@
  * roots, a text dump of a branch, and arrays from Il2Cpp as managed lists.
  */
 using System.Text;
-using Il2CppInterop.Runtime;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;

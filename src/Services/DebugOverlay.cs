@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Il2Cpp;
-using Il2CppInterop.Runtime;
 using SwarmKit.Services;
 using SwarmKit.UI.Models;
 using UnityEngine;

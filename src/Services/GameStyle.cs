@@ -6,12 +6,10 @@
  * a label, taking Text and FontSize whenever no override is given.
  */
 using Il2CppContent.UI.Widgets;
-using Il2CppInterop.Runtime;
 using Il2CppTMPro;
 using SwarmKit.Services;
 using UnityEngine;
 using Object = UnityEngine.Object;
-using UI = UnityEngine.UI;
 
 namespace SwarmKit.UI.Services;
 

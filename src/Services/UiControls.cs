@@ -13,7 +13,6 @@ using System.Linq;
 using Il2CppTMPro;
 using SwarmKit.Services;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Image = UnityEngine.UI.Image;
 

@@ -15,7 +15,6 @@ using Il2CppContent.UI.Menus;
 using Il2CppContent.UI.Widgets;
 using Il2CppI2.Loc;
 using Il2CppTMPro;
-using Il2CppThirdPartyAssets.Zenject.Scripts.Modules.UI.Controllers.Menus;
 using SwarmKit.Services;
 using UnityEngine;
 using Object = UnityEngine.Object;

@@ -9,7 +9,6 @@
  */
 using System;
 using System.Collections.Generic;
-using Il2CppTMPro;
 using SwarmKit.Services;
 using SwarmKit.UI.Models;
 using UnityEngine;
