@@ -340,8 +340,6 @@ public static class UiControls
 
         if (!string.IsNullOrWhiteSpace(tooltip))
         {
-            text.text = label;
-
             // The description is cut to 110 characters, drawn muted at 4 points smaller, and fills
             // the bottom 45% of the row in the same column as the label.
             var description = row.transform.AddLabel("Description", Shorten(tooltip), GameStyle.TextMuted, GameStyle.FontSize - 4f);
@@ -583,8 +581,6 @@ public static class UiControls
         // `label` and `background` start null and are filled in after the button exists. `Refresh`
         // captures these variables, not their initial values, and skips whichever is still null.
         TextMeshProUGUI? label = null;
-        string onText2 = onText;
-        string offText2 = offText;
         Image? background = null;
 
         void Refresh()
@@ -594,7 +590,7 @@ public static class UiControls
 
             if (label != null)
             {
-                label.text = value ? onText2 : offText2;
+                label.text = value ? onText : offText;
                 label.color = value ? GameStyle.Text : GameStyle.TextMuted;
             }
 
@@ -650,12 +646,11 @@ public static class UiControls
         Func<bool> isCapturing,
         string prompt = "Press a key…  (Esc: cancel)")
     {
-        TextMeshProUGUI? label = null;
         // The label starts from `display()`, and clicking only calls `onBeginCapture`. The prompt
         // appears only once the owner calls refresh while `isCapturing` returns true.
         var button = Button(parent, display(), onBeginCapture);
 
-        label = button.GetComponentInChildren<TextMeshProUGUI>();
+        var label = button.GetComponentInChildren<TextMeshProUGUI>();
 
         // The button fills its container: leave it out of the layout.
         var layout = button.GetComponent<LayoutElement>();
